@@ -143,7 +143,7 @@ namespace Plugin
             // Flushes Sentry and the till sink before unload. After this, Serilog calls no longer
             // reach either sink, so the final message goes straight to the till log.
             Log.CloseAndFlush();
-            PluginContext.Log.Info($"Plugin stopped.");
+            PluginContext.Log.Info("Plugin stopped.");
         }
     }
 }
