@@ -1,8 +1,6 @@
 using System;
 using Serilog;
 using Serilog.Configuration;
-using Serilog.Core;
-using Serilog.Events;
 using Plugin.LogEventSinks;
 
 namespace Plugin.Extensions
