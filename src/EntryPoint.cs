@@ -57,42 +57,42 @@ namespace Plugin
                          .Enrich.WithProperty("SourceName", Consts.SourceName)
                          .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                          .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
-                         .WriteTo.Sentry(item =>
+                         .WriteTo.Sentry(options =>
                          {
-                             item.Dsn = Consts.SentryDsn;
-                             item.SendDefaultPii = true;
-                             item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                             item.MaxBreadcrumbs = 200;
-                             item.Environment = Consts.ReleaseType;
-                             item.Release = Consts.ReleaseVersion;
-                             item.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                             options.Dsn = Consts.SentryDsn;
+                             options.SendDefaultPii = true;
+                             options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                             options.MaxBreadcrumbs = 200;
+                             options.Environment = Consts.ReleaseType;
+                             options.Release = Consts.ReleaseVersion;
+                             options.MinimumBreadcrumbLevel = LogEventLevel.Information;
                              // Information and above become breadcrumbs; only Warning and above
                              // are sent to Sentry as events.
-                             item.MinimumEventLevel = LogEventLevel.Warning;
+                             options.MinimumEventLevel = LogEventLevel.Warning;
                              // Tags are read from the host once, when the logger is built. A null
                              // terminal, group or restaurant gives a null tag value instead of
                              // throwing.
-                             AddIikoTags(item);
+                             AddIikoTags(options);
                          })
                          .WriteTo.IikoSink()
                          .CreateLogger();
         }
 
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal?.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal?.Name);
+            options.DefaultTags.Add("TerminalId", terminal?.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal?.Name);
 
             var terminalsGroup = PluginContext.Operations.GetHostTerminalsGroup();
-            item.DefaultTags.Add("TerminalsGroupId", terminalsGroup?.Id.ToString());
-            item.DefaultTags.Add("TerminalsGroupName", terminalsGroup?.Name);
+            options.DefaultTags.Add("TerminalsGroupId", terminalsGroup?.Id.ToString());
+            options.DefaultTags.Add("TerminalsGroupName", terminalsGroup?.Name);
 
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant?.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
-            item.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
-            item.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
+            options.DefaultTags.Add("RestaurantName", restaurant?.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant?.DepartmentCode);
+            options.DefaultTags.Add("CompanyName", restaurant?.CompanyName);
+            options.DefaultTags.Add("DepartmentId", restaurant?.DepartmentId.ToString());
         }
 
         public void Dispose()
